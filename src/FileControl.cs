@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.IO.IsolatedStorage;
 using System.IO;
 using System.Windows.Resources;

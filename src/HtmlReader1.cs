@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.IO.IsolatedStorage;
 using System.IO;
 //实现对Html的读取
