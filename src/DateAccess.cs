@@ -56,7 +56,10 @@ namespace VOA
         {
             try
             {
-                Stream stream = e.Result;
+                // The phone's stream can seek and the readers set Position; the network's cannot.
+                MemoryStream stream = new MemoryStream();
+                e.Result.CopyTo(stream);
+                stream.Position = 0;
                 onDownLoadCompletd(stream,num);
             }
             catch
@@ -96,7 +99,10 @@ namespace VOA
         {
             try
             {
-                Stream stream = e.Result;
+                // The phone's stream can seek and the readers set Position; the network's cannot.
+                MemoryStream stream = new MemoryStream();
+                e.Result.CopyTo(stream);
+                stream.Position = 0;
                 onDownLoadOneFileCompletd(stream);
             }
             catch

@@ -18,11 +18,11 @@ namespace VOA
                 if (!isoFile.DirectoryExists(localUrl))
                     return;
                 //得到该文件夹下所有的文件名      
-                string[] _sFileName = isoFile.GetFileNames(localUrl + "\\*");
+                string[] _sFileName = isoFile.GetFileNames(localUrl + "/*");
                 foreach (string file in _sFileName)
                 {
                     //删除所有的文件  
-                    isoFile.DeleteFile(localUrl + "\\" + file);
+                    isoFile.DeleteFile(localUrl + "/" + file);
                 }
                 //删除空的文件夹  
                 isoFile.DeleteDirectory(localUrl);
