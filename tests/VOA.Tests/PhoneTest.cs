@@ -17,6 +17,7 @@ namespace VOA.Tests
         protected PhoneTest()
         {
             IsolatedStorageFile.GetUserStoreForApplication().Remove();
+            IsolatedStorageSettings.ApplicationSettings.Clear();
             Environment.SetEnvironmentVariable("PHONE_NETWORK", null);
             SiteUp(true);
         }
