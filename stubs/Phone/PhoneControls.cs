@@ -124,8 +124,10 @@ namespace Microsoft.Phone.Controls
         public void Navigate(Uri uri)
         {
             var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
-            using (var reader = new System.IO.StreamReader(store.OpenFile(uri.OriginalString, System.IO.FileMode.Open)))
-                text = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " "), @"\s+", " ").Trim();
+            text = "The page cannot be shown";
+            if (store.FileExists(uri.OriginalString))
+                using (var reader = new System.IO.StreamReader(store.OpenFile(uri.OriginalString, System.IO.FileMode.Open)))
+                    text = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(reader.ReadToEnd(), "<[^>]*>", " "), @"\s+", " ").Trim();
         }
     }
 

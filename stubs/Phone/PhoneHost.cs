@@ -238,13 +238,12 @@ namespace Phone
             {
                 if (running > 0)
                     idle.Restart();
-                DispatcherTimer due = Timers.FirstOrDefault(t => t.Due <= DateTime.UtcNow);
                 if (queue.TryDequeue(out Action action))
                 {
                     Execute(action);
                     idle.Restart();
                 }
-                else if (due != null)
+                else if (Timers.FirstOrDefault(t => t.Due <= DateTime.UtcNow) is DispatcherTimer due)
                     Execute(due.Fire);
                 else
                     posted.WaitOne(5);
