@@ -243,6 +243,9 @@ namespace VOA
 
             }
             PhoneApplicationService.Current.ApplicationIdleDetectionMode = IdleDetectionMode.Disabled;
+            // The length is known only once the media has opened; before that, reading it throws.
+            if (!this.media.NaturalDuration.HasTimeSpan)
+                return;
             // TimeSpan text starts "hh:mm:ss", so the first 8 characters drop fractions; a
             // duration shorter than that text would throw.
             this.TimeInfoTextBlock.Text = "/" + this.media.NaturalDuration.TimeSpan.ToString().Substring(0, 8);
@@ -348,7 +351,7 @@ namespace VOA
         }
         #endregion
         private MediaElement media;
-        private Dictionary<string, string> LrcDic;
+        private Dictionary<string, string> LrcDic = new Dictionary<string, string>();
         private DispatcherTimer distimer;
         private string localUrl;
 

@@ -180,6 +180,7 @@ namespace System.Windows.Controls
             {
                 source = value;
                 opened = false;
+                NaturalDuration = default;
                 Stop();
                 SetState(MediaElementState.Opening);
                 var client = new WebClient();
@@ -193,6 +194,8 @@ namespace System.Windows.Controls
             get
             {
                 TimeSpan position = start + clock.Elapsed;
+                if (!NaturalDuration.HasTimeSpan)
+                    return start;
                 return position < NaturalDuration.TimeSpan ? position : NaturalDuration.TimeSpan;
             }
             set

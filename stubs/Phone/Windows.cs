@@ -40,10 +40,13 @@ namespace System.Windows
     public class RoutedEventArgs : EventArgs { }
     public class ResourceDictionary : Dictionary<object, object> { }
 
+    // The default value is the platform's Automatic: no length known yet, and reading TimeSpan throws.
     public struct Duration
     {
-        public Duration(TimeSpan timeSpan) { TimeSpan = timeSpan; }
-        public TimeSpan TimeSpan { get; }
+        readonly TimeSpan? timeSpan;
+        public Duration(TimeSpan timeSpan) { this.timeSpan = timeSpan; }
+        public bool HasTimeSpan => timeSpan.HasValue;
+        public TimeSpan TimeSpan => timeSpan ?? throw new InvalidOperationException("The duration is Automatic: the media has not opened");
     }
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs

@@ -63,6 +63,27 @@ namespace VOA.Tests
         }
 
         [Fact]
+        public void PlayWhileTheAudioIsClosedOpensItAgainAndPlays()
+        {
+            Start();
+            Do("tap Scientists Study Sleep", "back");
+            SiteUp(false);
+            Assert.Contains("MediaElement Closed", Do("tap Scientists Study Sleep"));
+            SiteUp(true);
+            Assert.Contains("TextBlock #StateTextBlock Playing", Do("tap 播放", "wait 0.3", "tap 全文", "tap 字幕"));
+        }
+
+        [Fact]
+        public void PlayOnAnArticleThatNeverLoadedSaysThereIsNoAudio()
+        {
+            Start();
+            SiteUp(false);
+            string screen = Do("tap Scientists Study Sleep", "tap 播放", "wait 0.3");
+            Assert.Contains("AppBar: 播放 (disabled)", screen);
+            Assert.Contains("TextBlock #StateTextBlock 暂无音频", Do("tap 全文", "tap 字幕"));
+        }
+
+        [Fact]
         public void ReloadDuringPlaybackStopsAndLoadsAgain()
         {
             Playing();
