@@ -49,8 +49,8 @@ namespace VOA
         }
 
         /// <summary>
-        /// e.Result throws if the download failed or was cancelled; the empty catch drops that
-        /// download without telling the caller.
+        /// e.Result throws if the download failed or was cancelled; the caller is then handed a
+        /// null stream, as it is when its own handler throws.
         /// </summary>
         void client_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
@@ -64,14 +64,14 @@ namespace VOA
             }
             catch
             {
-
+                onDownLoadCompletd(null, num);
             }
 
         }
 
         /// <summary>
         /// Single-file download with progress reports; completion goes to
-        /// onDownLoadOneFileCompletd.
+        /// onDownLoadOneFileCompletd, with a null stream when the download failed.
         /// </summary>
         public void DownLoadHTML(string url)//下载HTML文档
         {
@@ -107,7 +107,7 @@ namespace VOA
             }
             catch
             {
-
+                onDownLoadOneFileCompletd(null);
             }
         }
     }

@@ -50,7 +50,8 @@ namespace VOA
             //继续按次序初始化委托并赋予类中的字段
             this.page.onDownHtmComplete = new PageData.OnDownHtmComplete((uri, pa) =>
             {
-                // A null URI means the cached copy could not be read; the page stays blank.
+                // A null URI means the article could not be downloaded or its cached copy read;
+                // the page stays blank.
                 if (String.IsNullOrEmpty(uri))
                     return;
                 this.title = pa.Title;

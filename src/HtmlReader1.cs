@@ -35,7 +35,8 @@ namespace VOA
         }
         public void client_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
-            Stream stream = e.Result;
+            // A failed download has no result; the caller gets a null stream.
+            Stream stream = e.Error == null ? e.Result : null;
             onDownLoadCompletd(stream);
         }
         //下载完成
@@ -55,6 +56,8 @@ namespace VOA
         }
         public void copyToLocal(Object sender, OpenReadCompletedEventArgs e)
         {
+            if (e.Error != null)
+                return;
             Stream stream = e.Result;
             if (latedfile.FileExists(filename))
             {

@@ -81,6 +81,12 @@ namespace VOA
             d.DownLoadHTML(this.netUrl);
             d.onDownLoadOneFileCompletd += new DateAccess.OnDownLoadOneFileCompleted((_stream) =>
             {
+                // A failed download is reported as a null URI, as an unreadable cache is.
+                if (_stream == null)
+                {
+                    this.onDownHtmComplete.Invoke(null, this);
+                    return;
+                }
                 StreamReader sr = new StreamReader(_stream);
                 // The page is lowercased before matching, so every field taken from it, title and
                 // text included, comes out in lower case.
@@ -157,6 +163,11 @@ namespace VOA
             da.DownLoadHTML("http://www.51voa.com" + uri);
             da.onDownLoadOneFileCompletd += new DateAccess.OnDownLoadOneFileCompleted((_stream) =>
             {
+                if (_stream == null)
+                {
+                    this.onDownLrcComplete.Invoke(null);
+                    return;
+                }
                 StreamReader sr = new StreamReader(_stream, Encoding.UTF8);
 
 
@@ -188,7 +199,11 @@ namespace VOA
             da.DownLoadHTML("http://www.51voa.com" + uri);
             da.onDownLoadOneFileCompletd += new DateAccess.OnDownLoadOneFileCompleted((_stream) =>
             {
-
+                if (_stream == null)
+                {
+                    this.onDownImgComplete.Invoke(null);
+                    return;
+                }
                 // Saving reads the stream to the end, so it is rewound before being handed to the
                 // display callback.
                 fileControl.WriteToLocal(_stream, this.localUrl);

@@ -45,6 +45,26 @@ namespace VOA.Tests
         }
 
         [Fact]
+        public void StartWithTheSiteDownStopsLoading()
+        {
+            SiteUp(false);
+            Start();
+            Assert.DoesNotContain("ProgressGrid", Do("tap 目录"));
+        }
+
+        [Fact]
+        public void FailedDownloadsHandTheirCallersNothing()
+        {
+            Start();
+            Stream page = Stream.Null, html = Stream.Null;
+            new DateAccess { onDownLoadOneFileCompletd = stream => page = stream }.DownLoadHTML("http://www.51voa.com/missing.html");
+            new HtmlReader1("http://www.51voa.com/missing.html") { onDownLoadCompletd = stream => html = stream }.DownLoadHTML();
+            Do("wait 1");
+            Assert.Null(page);
+            Assert.Null(html);
+        }
+
+        [Fact]
         public void NewsItemOpensTheArticleAndCachesIt()
         {
             Start();
