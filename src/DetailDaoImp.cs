@@ -19,7 +19,8 @@ namespace VOA
         public void DownLoadFile()
         {
             da.DownLoadHTML(url,1);
-            da.onDownLoadCompletd += new DateAccess.OnDownLoadCompleted(WriteToLocal);
+            // da serves every call, so its handlers are set anew rather than added again.
+            da.onDownLoadCompletd = new DateAccess.OnDownLoadCompleted(WriteToLocal);
             da.onDownLoadCompletd += new DateAccess.OnDownLoadCompleted(Process);
         }
         private void WriteToLocal(Stream stream,int num)
@@ -42,6 +43,8 @@ namespace VOA
         }
         private void ProcessStream(Stream stream)
         {
+            // Each feed read replaces the list's entries.
+            details.Clear();
             //调用本地XmlReader方法
             XmlReader xmlReader = new XmlReader();
             xmlReader.SetStream(stream);

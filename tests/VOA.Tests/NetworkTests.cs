@@ -24,6 +24,21 @@ namespace VOA.Tests
         }
 
         [Fact]
+        public void LatestFeedReadAgainListsEachItemOnce()
+        {
+            Start();
+            var latest = new DetailDaoImp();
+            var details = latest.LoadFromLocal();
+            int told = 0;
+            latest.getDetails = list => { details = list; told++; };
+            latest.DownLoadFile();
+            latest.DownLoadFile();
+            Do("wait 1");
+            Assert.Equal(new[] { "Scientists Study Sleep", "Farmers Plant Early" }, details.Select(detail => detail.Title));
+            Assert.Equal(2, told);
+        }
+
+        [Fact]
         public void StartOnMobileNetworkAdvisesWifi()
         {
             Environment.SetEnvironmentVariable("PHONE_NETWORK", "MobileBroadbandGsm");
