@@ -72,7 +72,7 @@ namespace VOA
                     root.Add(new XElement("Description", page.Description));
                     root.Add(new XElement("Date", page.Date));
                     root.Add(new XElement("Author", page.Author));
-                    root.Add(new XElement("ImgUrl", page.Mp3Url));
+                    root.Add(new XElement("ImgUrl", page.ImgUrl));
                     root.Add(new XElement("Mp3Url", page.Mp3Url));
                     root.Add(new XElement("Text", page.Text));
                     root.Add(new XElement("Lrc", page.Lrc));

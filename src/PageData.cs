@@ -22,7 +22,7 @@ namespace VOA
         public delegate void OnDownImgComplete(Stream stream);
         public OnDownImgComplete onDownImgComplete;
 
-        private string ImgUrl { get; set; }
+        public string ImgUrl { get; private set; }
         public string Title { get; set; }
         public string Date { get; set; }
         public string Author { get; set; }

@@ -90,6 +90,8 @@ namespace VOA.Tests
             Assert.Contains("TextBlock Scientists study sleep.\n          TextBlock People need rest.", Do("tap 字幕"));
             Assert.Contains("WebBrowser #ReadingWebBrowser scientists study sleep 2012-3-15 scientists study sleep. people need rest.", Do("tap 概要", "tap 阅读全文"));
             Assert.Equal(new[] { "News.htm", "News.jpg", "News.lrc", "News.xml" }, Store.GetFileNames(Sleep + "/*").Order());
+            using (var xml = Store.OpenFile(Sleep + "/News.xml", FileMode.Open))
+                Assert.Equal("/images/201203/sleep.jpg", System.Xml.Linq.XElement.Load(xml).Element("ImgUrl").Value);
         }
 
         [Fact]
