@@ -88,9 +88,8 @@ namespace VOA
                     return;
                 }
                 StreamReader sr = new StreamReader(_stream);
-                // The page is lowercased before matching, so every field taken from it, title and
-                // text included, comes out in lower case.
-                string data = sr.ReadToEnd().ToLower();
+                // MatchHelper's patterns ignore case, so the page is kept as written.
+                string data = sr.ReadToEnd();
                 // Parsing and writing to storage run before the callback, so the folder and
                 // News.htm exist when the page is told the URI.
                 HtmDataProcess(data, localUrl);

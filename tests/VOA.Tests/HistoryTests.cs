@@ -24,18 +24,18 @@ namespace VOA.Tests
             ReadTwo();
             Do("tap 最近", "tap 收藏");
             string screen = Do("tap 删除");
-            Assert.DoesNotContain("HubTile farmers plant early", screen);
-            Assert.Contains("HubTile scientists study sleep", screen);
+            Assert.DoesNotContain("HubTile Farmers Plant Early", screen);
+            Assert.Contains("HubTile Scientists Study Sleep", screen);
             Assert.False(Cached(Farm));
-            Assert.Contains("HyperlinkButton farmers plant early", Do("tap 收藏夹"));
+            Assert.Contains("HyperlinkButton Farmers Plant Early", Do("tap 收藏夹"));
         }
 
         [Fact]
         public void HistoryListsNewestFirstAndOpensAnEntry()
         {
             ReadTwo();
-            Assert.Contains("HyperlinkButton farmers plant early\n    HyperlinkButton scientists study sleep", Do("tap 最近", "tap 历史记录"));
-            Assert.Contains("TextBlock #TitileTextBlock scientists study sleep", Do("tap scientists study sleep"));
+            Assert.Contains("HyperlinkButton Farmers Plant Early\n    HyperlinkButton Scientists Study Sleep", Do("tap 最近", "tap 历史记录"));
+            Assert.Contains("TextBlock #TitileTextBlock Scientists Study Sleep", Do("tap Scientists Study Sleep"));
         }
 
         [Fact]
@@ -45,10 +45,10 @@ namespace VOA.Tests
             Do("tap 最近", "tap 历史记录");
             Assert.Contains("Toast VOA: 无选择条目!", Do("tap 删除"));
             Assert.Contains("Toast VOA: 无选择条目!", Do("tap 收藏"));
-            Assert.Contains("Toast VOA: 添加成功!", Do("select scientists study sleep", "select farmers plant early", "tap 收藏"));
+            Assert.Contains("Toast VOA: 添加成功!", Do("select Scientists Study Sleep", "select Farmers Plant Early", "tap 收藏"));
             Assert.DoesNotContain("HyperlinkButton", Do("tap 删除"));
             Assert.False(Cached(Sleep) || Cached(Farm));
-            Assert.Contains("HyperlinkButton farmers plant early\n    HyperlinkButton scientists study sleep", Do("back", "tap 收藏夹"));
+            Assert.Contains("HyperlinkButton Farmers Plant Early\n    HyperlinkButton Scientists Study Sleep", Do("back", "tap 收藏夹"));
         }
 
         [Fact]
@@ -66,12 +66,12 @@ namespace VOA.Tests
         public void FavouritesListDeleteKeepsTheCacheAndOpens()
         {
             ReadTwo();
-            Do("tap 最近", "tap 收藏", "tap 历史记录", "select scientists study sleep", "tap 收藏", "back");
-            Assert.Contains("HyperlinkButton scientists study sleep\n    HyperlinkButton farmers plant early", Do("tap 收藏夹"));
+            Do("tap 最近", "tap 收藏", "tap 历史记录", "select Scientists Study Sleep", "tap 收藏", "back");
+            Assert.Contains("HyperlinkButton Scientists Study Sleep\n    HyperlinkButton Farmers Plant Early", Do("tap 收藏夹"));
             Assert.Contains("Toast VOA: 无选择条目!", Do("tap 删除"));
-            Assert.DoesNotContain("scientists study sleep", Do("select scientists study sleep", "tap 删除"));
+            Assert.DoesNotContain("Scientists Study Sleep", Do("select Scientists Study Sleep", "tap 删除"));
             Assert.True(Cached(Sleep));
-            Assert.Contains("TextBlock #TitileTextBlock farmers plant early", Do("tap farmers plant early"));
+            Assert.Contains("TextBlock #TitileTextBlock Farmers Plant Early", Do("tap Farmers Plant Early"));
         }
 
         [Fact]
@@ -90,8 +90,8 @@ namespace VOA.Tests
             ReadTwo();
             Do("tap 最近", "tap 收藏");
             Start();
-            Assert.Contains("HubTile scientists study sleep", Do("tap 最近"));
-            Assert.Contains("HyperlinkButton farmers plant early", Do("tap 收藏夹"));
+            Assert.Contains("HubTile Scientists Study Sleep", Do("tap 最近"));
+            Assert.Contains("HyperlinkButton Farmers Plant Early", Do("tap 收藏夹"));
         }
 
         [Fact]

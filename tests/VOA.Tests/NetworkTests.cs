@@ -84,11 +84,11 @@ namespace VOA.Tests
         {
             Start();
             string summary = Do("tap Scientists Study Sleep");
-            Assert.Contains("TextBlock #TitileTextBlock scientists study sleep\n", summary);
+            Assert.Contains("TextBlock #TitileTextBlock Scientists Study Sleep\n", summary);
             Assert.Contains("TextBlock #PubDateTextBlock 2012-3-15", summary);
             Assert.Contains("Image #NewsImage picture (316 bytes)", summary);
             Assert.Contains("TextBlock Scientists study sleep.\n          TextBlock People need rest.", Do("tap 字幕"));
-            Assert.Contains("WebBrowser #ReadingWebBrowser scientists study sleep 2012-3-15 scientists study sleep. people need rest.", Do("tap 概要", "tap 阅读全文"));
+            Assert.Contains("WebBrowser #ReadingWebBrowser Scientists Study Sleep 2012-3-15 Scientists study sleep. People need rest.", Do("tap 概要", "tap 阅读全文"));
             Assert.Equal(new[] { "News.htm", "News.jpg", "News.lrc", "News.xml" }, Store.GetFileNames(Sleep + "/*").Order());
             using (var xml = Store.OpenFile(Sleep + "/News.xml", FileMode.Open))
                 Assert.Equal("/images/201203/sleep.jpg", System.Xml.Linq.XElement.Load(xml).Element("ImgUrl").Value);
@@ -98,7 +98,7 @@ namespace VOA.Tests
         public void CatalogueItemOpensTheArticle()
         {
             Start();
-            Assert.Contains("TextBlock #TitileTextBlock heavy rain in the south", Do("tap 目录", "tap Heavy Rain In The South"));
+            Assert.Contains("TextBlock #TitileTextBlock Heavy Rain In The South", Do("tap 目录", "tap Heavy Rain In The South"));
         }
 
         [Fact]
@@ -118,11 +118,11 @@ namespace VOA.Tests
             Start();
             Do("tap Scientists Study Sleep", "back", "tap Farmers Plant Early", "back");
             string recent = Do("tap 最近");
-            Assert.Contains("HubTile farmers plant early (Images/News1.jpg)", recent);
-            Assert.Contains("HubTile scientists study sleep (picture (316 bytes))", recent);
+            Assert.Contains("HubTile Farmers Plant Early (Images/News1.jpg)", recent);
+            Assert.Contains("HubTile Scientists Study Sleep (picture (316 bytes))", recent);
             SiteUp(false);
-            string article = Do("tap scientists study sleep (picture (316 bytes))");
-            Assert.Contains("TextBlock #TitileTextBlock scientists study sleep", article);
+            string article = Do("tap Scientists Study Sleep (picture (316 bytes))");
+            Assert.Contains("TextBlock #TitileTextBlock Scientists Study Sleep", article);
             Assert.Contains("Image #NewsImage picture (316 bytes)", article);
             Assert.Contains("TextBlock Dreams remain a mystery.", Do("tap 字幕"));
         }
@@ -133,7 +133,7 @@ namespace VOA.Tests
             Start();
             Do("tap Scientists Study Sleep");
             string reloaded = Do("tap 重新加载", "tap 字幕");
-            Assert.Contains("TextBlock #TitileTextBlock scientists study sleep", Do("tap 概要"));
+            Assert.Contains("TextBlock #TitileTextBlock Scientists Study Sleep", Do("tap 概要"));
             Assert.Single(reloaded.Split('\n'), line => line.Trim() == "TextBlock People need rest.");
         }
     }

@@ -29,14 +29,14 @@ namespace VOA.Tests
         public void MatchHelperReadsAnArticlePage()
         {
             string page = File.ReadAllText(Path.Combine(AppContext.BaseDirectory,
-                "../../../../../stubs/Site/www/www.51voa.com/voa_special_english/sleep-43101.html")).ToLower();
+                "../../../../../stubs/Site/www/www.51voa.com/voa_special_english/sleep-43101.html"));
             var helper = new MatchHelper(page);
-            Assert.Equal("scientists study sleep", helper.GetTitle());
+            Assert.Equal("Scientists Study Sleep", helper.GetTitle());
             Assert.Equal("2012-3-15", helper.GetTime());
             Assert.Equal("/path.asp?url=/201203/sleep-43101.mp3", helper.GetURL());
             Assert.Equal("/lrc/201203/sleep-43101.lrc", helper.GetLRC());
             Assert.Equal("/images/201203/sleep.jpg", helper.GetImg());
-            Assert.StartsWith("<p>scientists study sleep. people need rest.</p><p>", helper.GetText());
+            Assert.StartsWith("<p>Scientists study sleep. People need rest.</p><p>", helper.GetText());
             Assert.Equal("", new MatchHelper("<p>only text</p>").GetURL());
         }
     }
