@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Shell;
+using System.Xml.Linq;
 
 namespace VOA
 {
@@ -43,8 +45,9 @@ namespace VOA
         private void shareBarIconButton_Click(object sender, EventArgs e)
         {
             MarketplaceDetailTask appDetails = new MarketplaceDetailTask();
-            // A new task's ContentIdentifier has not been set here, so the shared text carries
-            // whatever value it holds by default.
+            // The store knows the app by the ProductID of its manifest.
+            using (Stream manifest = Application.GetResourceStream(new Uri("WMAppManifest.xml", UriKind.Relative)).Stream)
+                appDetails.ContentIdentifier = XElement.Load(manifest).Element("App").Attribute("ProductID").Value.Trim('{', '}');
             string id = appDetails.ContentIdentifier;
             EmailComposeTask emailCom = new EmailComposeTask();
 

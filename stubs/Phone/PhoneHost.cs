@@ -63,7 +63,7 @@ namespace Phone
             {
                 Activator.CreateInstance(App.GetTypes().First(t => t.IsSubclassOf(typeof(Application))));
                 PhoneApplicationService.Current.Launch();
-                string manifest = Path.Combine(Path.GetDirectoryName(App.Location), "Properties", "WMAppManifest.xml");
+                string manifest = Path.Combine(Path.GetDirectoryName(App.Location), "WMAppManifest.xml");
                 string page = XElement.Load(manifest).Descendants().First(e => e.Name.LocalName == "DefaultTask").Attribute("NavigationPage").Value;
                 Frame.Navigate(new Uri("/" + page, UriKind.Relative));
             });

@@ -114,7 +114,7 @@ namespace VOA.Tests
             Do("tap 最近", "tap 历史记录", "tap 关于");
             Assert.Contains("EmailComposeTask to: feedback@voa-app.example | subject: VOA 反馈信息 | body: 请键入内容！", Do("tap feedback@voa-app.example"));
             Assert.Contains("MarketplaceReviewTask", Do("tap 评价"));
-            Assert.Contains("EmailComposeTask to:  | subject:  赶快使用Nimbo VOA吧 | body: Nimbo Voa 是一款不错的应用，快来试试吧:", Do("tap 分享"));
+            Assert.Contains("EmailComposeTask to:  | subject:  赶快使用Nimbo VOA吧 | body: Nimbo Voa 是一款不错的应用，快来试试吧:6c1a8a4e-3f0b-4d6e-9c57-2f1d0b7e5a11", Do("tap 分享"));
         }
     }
 }
