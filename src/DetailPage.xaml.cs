@@ -293,9 +293,11 @@ namespace VOA
                     return;
                }
 
-                StreamResourceInfo info = Application.GetResourceStream(new Uri(this.lrcUrl, UriKind.Relative));
+                // The saved lrc is read from isolated storage, where it was found.
+                IsolatedStorageFileStream lrcStream = isoFile.OpenFile(this.lrcUrl, FileMode.Open, FileAccess.Read);
                 LrcProcess lp = new LrcProcess();
-                LrcDic = lp.GetLrcDic(info.Stream);
+                LrcDic = lp.GetLrcDic(lrcStream);
+                lrcStream.Close();
                
             }
             else 

@@ -26,6 +26,17 @@ namespace VOA.Tests
         }
 
         [Fact]
+        public void LrcControlKeysEachLineByItsTimeEachTimeItReads()
+        {
+            var control = new PhoneApp1.LrcControl();
+            string lrc = "[00:01.50]One\n[00:01.90] and more\n[01:02.00]One\n";
+            control.GetLrcDic(new MemoryStream(Encoding.UTF8.GetBytes(lrc)));
+            var lines = control.GetLrcDic(new MemoryStream(Encoding.UTF8.GetBytes(lrc)));
+            Assert.Equal(new[] { "00:01", "01:02" }, lines.Keys);
+            Assert.Equal(new[] { "One and more", "One" }, lines.Values);
+        }
+
+        [Fact]
         public void MatchHelperReadsAnArticlePage()
         {
             string page = File.ReadAllText(Path.Combine(AppContext.BaseDirectory,
