@@ -68,7 +68,7 @@ namespace VOA
         private void HyperlinkButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             HyperlinkButton link = sender as HyperlinkButton;
-            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + link.CommandParameter.ToString(), UriKind.Relative));
+            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + Uri.EscapeDataString(link.CommandParameter.ToString()), UriKind.Relative));
         }
     }
 }

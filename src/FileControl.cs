@@ -21,17 +21,18 @@ namespace VOA
             {
                 stream.Position = 0;
                 latedfile.CreateDirectory(path);             //创建文件夹
-                filestream = latedfile.CreateFile(path + "//" + filename);
-                int ch;
-                Byte[] cache = new Byte[1000];
-                while ((ch = stream.Read(cache, 0, cache.Length)) > 0)
+                using (filestream = latedfile.CreateFile(path + "//" + filename))    //写完或出错时关闭文件
                 {
-                    filestream.Write(cache, 0, ch);
+                    int ch;
+                    Byte[] cache = new Byte[1000];
+                    while ((ch = stream.Read(cache, 0, cache.Length)) > 0)
+                    {
+                        filestream.Write(cache, 0, ch);
+                    }
                 }
-                filestream.Close();                                      //关闭文件和流
             }
             catch 
-            { }
+            { return null; }
             return path + "//" + filename;
         }
         //保存HTML文件 并转换为.htm

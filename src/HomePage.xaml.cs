@@ -10,6 +10,7 @@ using Coding4Fun.Phone.Controls;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone.Tasks;
 using System.ComponentModel;
+using System.IO;
 
 
 //Home页面
@@ -106,7 +107,8 @@ namespace VOA
                 if(item.ImageUrl=="none")
                     bitmapImage.UriSource=new Uri("Images/News1.jpg",UriKind.Relative);
                 else
-                    bitmapImage.SetSource(filecontrol.GetFileStream(item.ImageUrl));
+                    using (Stream imageStream = filecontrol.GetFileStream(item.ImageUrl))
+                        bitmapImage.SetSource(imageStream);
                 item.ImageResource = bitmapImage;
                 item.Sort = i.ToString();
                 contentControl = new ContentControl();
@@ -122,21 +124,21 @@ namespace VOA
         {
             Button button = sender as Button;
             string url = button.CommandParameter.ToString();
-            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + url, UriKind.Relative));
+            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + Uri.EscapeDataString(url), UriKind.Relative));
         }
         //二级列表点击事件
         private void NewsItemTemplate(object sender, RoutedEventArgs e)
         {
             HyperlinkButton hyperlinkButton = sender as HyperlinkButton;
             string url = hyperlinkButton.CommandParameter.ToString();
-            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + url, UriKind.Relative));
+            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + Uri.EscapeDataString(url), UriKind.Relative));
         }
         //目录点击事件
         private void HubTile_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
             HubTile tile = sender as HubTile;
             string url=tile.Notification;
-            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + url, UriKind.Relative));
+            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + Uri.EscapeDataString(url), UriKind.Relative));
         }
         private void ItemDelete_Click(object sender, RoutedEventArgs e)
         {

@@ -64,18 +64,23 @@ namespace VOA
                 latedfile.DeleteFile(filename);
             }
             filestream = latedfile.CreateFile(filename);
-            Write(stream);
+            using (stream)
+            {
+                Write(stream);
+            }
             downLoadCompeted();
         }
         public void Write(Stream stream)
         {
             int ch;
             Byte[] cache = new Byte[1000];
+            using (filestream)
+            {
                 while ((ch = stream.Read(cache, 0, cache.Length)) > 0)
                 {
                     filestream.Write(cache, 0, ch);
                 }
-                filestream.Close();
+            }
         }
     }
 }

@@ -101,12 +101,13 @@ namespace VOA
         }
 
         /// <summary>
-        /// The bound Url travels to DetailPage as the "url" query value, appended as is.
+        /// The bound Url travels to DetailPage as the "url" query value, escaped so that its own
+        /// query characters stay in it.
         /// </summary>
         private void HyperlinkButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             HyperlinkButton link = sender as HyperlinkButton;
-            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + link.CommandParameter.ToString(), UriKind.Relative));
+            NavigationService.Navigate(new Uri("/DetailPage.xaml?url=" + Uri.EscapeDataString(link.CommandParameter.ToString()), UriKind.Relative));
         }
     }
 }

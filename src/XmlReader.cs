@@ -28,17 +28,20 @@ namespace VOA
             // read network stream parses whole.
             if (stream != null)
             {
-                stream.Position = 0;
-                xelement = XElement.Load(stream);
-                stream.Close();
+                using (stream)
+                {
+                    stream.Position = 0;
+                    xelement = XElement.Load(stream);
+                }
             }
         }
         public void SetFileSource(string filename)
         {
-            IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication();
-            IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(filename, FileMode.Open, iso);
-            xelement = XElement.Load(isoStream);
-            isoStream.Close();
+            using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(filename, FileMode.Open, iso))
+            {
+                xelement = XElement.Load(isoStream);
+            }
         }
 
         /// <summary>
