@@ -16,9 +16,10 @@ namespace PhoneApp1
             {
                 //分析
                 matcher.Content = streamReader.ReadLine();
+                string key = matcher.GetTime();
                 string text;
-                lrcdic.TryGetValue(matcher.GetTime(), out text);
-                lrcdic[matcher.GetTime()] = text + matcher.GetLine();
+                lrcdic.TryGetValue(key, out text);
+                lrcdic[key] = text + matcher.GetLine();
             }
 
            return lrcdic;
