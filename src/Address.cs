@@ -19,7 +19,7 @@ namespace VOA
         /// "Item" stores the URL as its text and title, description and imageUrl as attributes.
         /// </summary>
         private XElement address;                                       //地址树
-        private IoslatetorageControl isoControl;                        //独立存储控制
+        private IsolatedStorageControl isoControl;                      //独立存储控制
         /// <summary>
         /// The whole tree is persisted under the single "address" key of the application settings.
         /// </summary>
@@ -28,7 +28,7 @@ namespace VOA
         #region Construct
         public Address()                                                //构造函数
         {
-            isoControl = new IoslatetorageControl();
+            isoControl = new IsolatedStorageControl();
             Load();
             // First run, or nothing saved yet: build an empty tree with both sections so the
             // Element lookups below never return null.

@@ -5,7 +5,7 @@ namespace VOA
     /// <summary>
     /// Removes cached article folders and, with ClearAll, all storage and settings.
     /// </summary>
-    public class IoslatetorageControl
+    public class IsolatedStorageControl
     {
         IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication();
         public void DeletePathFile(string netUrl)
