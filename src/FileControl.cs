@@ -12,7 +12,7 @@ namespace VOA
 {
     public class FileControl
     {
-        IsolatedStorageFile latedfile = IsolatedStorageFile.GetUserStoreForApplication();
+        IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication();
         IsolatedStorageFileStream filestream;
         //写入文件保存
         public String WriteToLocal(Stream stream, String path, String filename)
@@ -20,8 +20,8 @@ namespace VOA
             try
             {
                 stream.Position = 0;
-                latedfile.CreateDirectory(path);             //创建文件夹
-                using (filestream = latedfile.CreateFile(path + "//" + filename))    //写完或出错时关闭文件
+                isoFile.CreateDirectory(path);             //创建文件夹
+                using (filestream = isoFile.CreateFile(path + "//" + filename))    //写完或出错时关闭文件
                 {
                     int ch;
                     Byte[] cache = new Byte[1000];
@@ -43,9 +43,9 @@ namespace VOA
             try
             {
                 //如果路径不存在，则创建此文件夹
-                if (!latedfile.DirectoryExists(path))
-                    latedfile.CreateDirectory(path);
-                using (filestream = latedfile.OpenFile(path + "//News." + downfileType, FileMode.Create, FileAccess.ReadWrite))
+                if (!isoFile.DirectoryExists(path))
+                    isoFile.CreateDirectory(path);
+                using (filestream = isoFile.OpenFile(path + "//News." + downfileType, FileMode.Create, FileAccess.ReadWrite))
                 {
                     StreamWriter streamWriter = new StreamWriter(filestream,Encoding.UTF8);
                     streamWriter.Write(content);
@@ -62,9 +62,9 @@ namespace VOA
             try
             {
                 //如果路径不存在，则创建此文件夹
-                if (!latedfile.DirectoryExists(path))
-                    latedfile.CreateDirectory(path);
-                using (filestream = latedfile.OpenFile(path + "//News.xml", FileMode.Create, FileAccess.ReadWrite))
+                if (!isoFile.DirectoryExists(path))
+                    isoFile.CreateDirectory(path);
+                using (filestream = isoFile.OpenFile(path + "//News.xml", FileMode.Create, FileAccess.ReadWrite))
                 {
 
                     //创建XML文件
@@ -95,9 +95,9 @@ namespace VOA
             try
             {
                 //如果路径不存在，则创建此文件夹
-                if (!latedfile.DirectoryExists(path))
-                    latedfile.CreateDirectory(path);
-                using (filestream = latedfile.OpenFile(path + "//News.jpg", FileMode.Create, FileAccess.ReadWrite))
+                if (!isoFile.DirectoryExists(path))
+                    isoFile.CreateDirectory(path);
+                using (filestream = isoFile.OpenFile(path + "//News.jpg", FileMode.Create, FileAccess.ReadWrite))
                 {
                     stream.Position = 0;
                     stream.CopyTo(filestream);
@@ -112,9 +112,9 @@ namespace VOA
         //获取对应路径下的文件流
         public Stream GetFileStream(string path)
         {
-            if (latedfile.FileExists(path))
+            if (isoFile.FileExists(path))
             {
-                filestream = latedfile.OpenFile(path, FileMode.Open, FileAccess.Read);
+                filestream = isoFile.OpenFile(path, FileMode.Open, FileAccess.Read);
                 return filestream;
             }
             return null;
@@ -122,9 +122,9 @@ namespace VOA
         //重载方法
         public Stream GetFileStream(string path, string fileName)
         {
-            if (latedfile.FileExists(path + "//" + fileName))
+            if (isoFile.FileExists(path + "//" + fileName))
             {
-                filestream = latedfile.OpenFile(path + "//" + fileName, FileMode.Open, FileAccess.Read);
+                filestream = isoFile.OpenFile(path + "//" + fileName, FileMode.Open, FileAccess.Read);
                 return filestream;
             }
             return null;

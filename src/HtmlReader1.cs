@@ -10,7 +10,7 @@ namespace VOA
 {
    public class HtmlReader1
     {
-       IsolatedStorageFile latedfile = IsolatedStorageFile.GetUserStoreForApplication();
+       IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication();
        WebClient client = new WebClient();
        IsolatedStorageFileStream filestream;
 
@@ -59,11 +59,11 @@ namespace VOA
             if (e.Error != null)
                 return;
             Stream stream = e.Result;
-            if (latedfile.FileExists(filename))
+            if (isoFile.FileExists(filename))
             {
-                latedfile.DeleteFile(filename);
+                isoFile.DeleteFile(filename);
             }
-            filestream = latedfile.CreateFile(filename);
+            filestream = isoFile.CreateFile(filename);
             using (stream)
             {
                 Write(stream);
