@@ -20,7 +20,7 @@ namespace VOA
         /// True until the first Loaded run; Loaded fires again on returning to the page, and this
         /// stops the media and download from being set up twice.
         /// </summary>
-        private bool Flag = true;
+        private bool firstLoad = true;
 
         private string ContentUrl { get; set; }
         public DetailPage()
@@ -29,7 +29,7 @@ namespace VOA
         }
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!Flag)
+            if (!firstLoad)
                 return;
             // The page must be opened with a "url" query value, or the lookup throws.
             this.ContentUrl = NavigationContext.QueryString["url"];
@@ -39,7 +39,7 @@ namespace VOA
             media.BufferingProgressChanged += new RoutedEventHandler(media_BufferingProgressChanged);
             media.MediaEnded += new RoutedEventHandler(media_MediaEnded);
             LoadHtml();
-            Flag = false;
+            firstLoad = false;
         }
         /// <summary>
         /// 加载Html text
@@ -368,7 +368,7 @@ namespace VOA
         {
             // Hides or shows the app bar on each pivot change after first load, so it is visible
             // only on every other change.
-            if (!this.Flag)
+            if (!this.firstLoad)
             this.ApplicationBar.IsVisible = !this.ApplicationBar.IsVisible;
         }
 

@@ -24,16 +24,16 @@ namespace VOA
             InitializeComponent();
             Loaded +=new RoutedEventHandler(HomePage_Loaded);
         }
-        bool Flag = true;
+        bool firstLoad = true;
         string netstatu = NetDivice.GetNetStates();
         public void HomePage_Loaded(object sender,RoutedEventArgs e)
         {
             LoadRecent();
             //仅在第一次启动时更新
-            if (!Flag)
+            if (!firstLoad)
                 return;
             LoadNews();
-            Flag = false;
+            firstLoad = false;
 
             ItemDaoImp itemDaImp = new ItemDaoImp();
             if (netstatu == "none")

@@ -9,7 +9,7 @@ namespace VOA
         /// Group 1 is the "yyyy-m" part of a bracketed date and group 2 the title after it; for
         /// "[2012-3-15]Title" they are "2012-3" and "Title".
         /// </summary>
-        private string lrc = @"\[(\d{4}-\d{1,2})\-\d{1,2}\](.*)";
+        private string title = @"\[(\d{4}-\d{1,2})\-\d{1,2}\](.*)";
         public TitleMatch()
         {
         }
@@ -21,12 +21,12 @@ namespace VOA
 
         public string GetDate()
         {
-            return match(content, lrc, 1);
+            return match(content, title, 1);
         }
 
         public string GetTitle()
         {
-            return match(content, lrc, 2);
+            return match(content, title, 2);
         }
 
         /// <summary>
