@@ -61,8 +61,8 @@ namespace VOA
                 string str=titles[i];
                 contenMatch.SetContent(str);
                 entity.Title = contenMatch.GetTitle();
-                entity.Discription = xmlReader.ReadNext("item", "description")[i].ToString().Replace("\n", "");
-                entity.Url =  urls[i].ToString();
+                entity.Discription = xmlReader.ReadNext("item", "description")[i].Replace("\n", "");
+                entity.Url =  urls[i];
                 details.Add(entity);
             }
             titles.Clear();

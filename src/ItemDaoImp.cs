@@ -92,7 +92,7 @@ namespace VOA
                 string str = title[i];
                 titlem.SetContent(str);
                 item.Title = titlem.GetTitle();
-                item.Url = link[i].ToString();
+                item.Url = link[i];
                 item.Sort = Classes[num];
                 itemlist.Add(item);
 

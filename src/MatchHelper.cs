@@ -92,7 +92,7 @@ namespace VOA
         {
             Regex r = new Regex(match, RegexOptions.IgnoreCase);
             Match mat = r.Match(str, 0, str.Length);
-            if ((str = mat.Groups[i].Value.ToString()) != null)
+            if ((str = mat.Groups[i].Value) != null)
                 return str;
             return null;
         }
@@ -100,7 +100,7 @@ namespace VOA
         {
             r = new Regex(match, RegexOptions.IgnoreCase);
             Match mat = r.Match(str, 0, str.Length);
-            if ((str = mat.Groups[1].Value.ToString()) != null)
+            if ((str = mat.Groups[1].Value) != null)
                 return str;
             return null;
         }

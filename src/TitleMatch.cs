@@ -36,7 +36,7 @@ namespace VOA
         {
             Regex r = new Regex(match, RegexOptions.IgnoreCase);
             Match ma = r.Match(str, 0, str.Length);
-            str = (ma.Groups)[i].Value.ToString();
+            str = (ma.Groups)[i].Value;
             if (str != null)
                 return str;
             else

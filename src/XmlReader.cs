@@ -60,7 +60,7 @@ namespace VOA
                 Nodes = xelement.Descendants(node);
                 foreach (XElement e in Nodes)
                 {
-                    result.Add((e.Value).ToString());
+                    result.Add(e.Value);
                 }
             }
             catch { }
@@ -81,7 +81,7 @@ namespace VOA
                 Nodes = Nodes.Elements(node);
                 foreach (XElement e in Nodes)
                 {
-                    result.Add((e.Value).ToString());
+                    result.Add(e.Value);
                 }
             }
             catch { }
@@ -104,7 +104,7 @@ namespace VOA
                 {
                     // A node lacking the attribute throws and stops the loop, so the list holds
                     // only the values before it.
-                    result.Add((e.Attribute(attr).Value).ToString());
+                    result.Add(e.Attribute(attr).Value);
                 }
             }
             catch { }
@@ -124,7 +124,7 @@ namespace VOA
                 Nodes = xelement.Descendants(node);
                 foreach (XElement e in Nodes)
                 {
-                    result.Add((e.Value).ToString());
+                    result.Add(e.Value);
                 }
             }
             catch { }
