@@ -48,11 +48,10 @@ namespace VOA
             // The store knows the app by the ProductID of its manifest.
             using (Stream manifest = Application.GetResourceStream(new Uri("WMAppManifest.xml", UriKind.Relative)).Stream)
                 appDetails.ContentIdentifier = XElement.Load(manifest).Element("App").Attribute("ProductID").Value.Trim('{', '}');
-            string id = appDetails.ContentIdentifier;
             EmailComposeTask emailCom = new EmailComposeTask();
 
             emailCom.Subject = " 赶快使用Nimbo VOA吧";
-            emailCom.Body = "Nimbo Voa 是一款不错的应用，快来试试吧:" + id;
+            emailCom.Body = "Nimbo Voa 是一款不错的应用，快来试试吧:" + appDetails.ContentIdentifier;
             emailCom.Show();
         }
     }

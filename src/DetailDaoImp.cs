@@ -58,8 +58,7 @@ namespace VOA
             for (int i = 0; i < count; i++)
             {
                 entity = new Detail();
-                string str=titles[i];
-                contenMatch.SetContent(str);
+                contenMatch.SetContent(titles[i]);
                 entity.Title = contenMatch.GetTitle();
                 entity.Discription = xmlReader.ReadNext("item", "description")[i].Replace("\n", "");
                 entity.Url =  urls[i];

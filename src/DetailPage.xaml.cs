@@ -215,7 +215,6 @@ namespace VOA
             this.media.Volume = 1.0;
             // Playback waits for the play button, which drives the timer together with the media.
             this.media.AutoPlay = false;
-            System.Windows.Media.MediaElementState state = this.media.CurrentState;
             this.distimer = new DispatcherTimer();
             // TimeSpan(long) counts 100-nanosecond ticks, so this is 0.1 ms and the timer fires as
             // often as the dispatcher lets it.
@@ -267,8 +266,7 @@ namespace VOA
             string text = "";
             // Only a second that matches a subtitle time exactly moves the highlight; other ticks
             // leave the selection.
-            bool contains = this.LrcDic.TryGetValue(curTime, out text);
-            if (contains)
+            if (this.LrcDic.TryGetValue(curTime, out text))
             {
                 this.LrcListBox.SelectedItem = text;
                 LrcListBox.ScrollIntoView(LrcListBox.SelectedItem);

@@ -89,8 +89,7 @@ namespace VOA
             for (int i = 0; i < count; i++)
             {
                 item = new Item();
-                string str = title[i];
-                titlem.SetContent(str);
+                titlem.SetContent(title[i]);
                 item.Title = titlem.GetTitle();
                 item.Url = link[i];
                 item.Sort = Classes[num];

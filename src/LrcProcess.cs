@@ -20,9 +20,9 @@ namespace VOA
         public Dictionary<string, string> GetLrcDic(Stream stream)                  //处理LRC，同一时间可能出现多行，需要进行捕获异常
         {
             StreamReader str = new StreamReader(stream, Encoding.UTF8);
-            // ReadToEnd moves the reader to the end, and resetting the stream position does not
-            // reset the reader's buffer.
-            string a = str.ReadToEnd();
+            // ReadToEnd leaves the reader's buffer empty, so once the stream is rewound the lines
+            // are read again from its start.
+            str.ReadToEnd();
             stream.Position = 0;
             string line;
             while ((line = str.ReadLine()) != null && line.Trim() != "")

@@ -59,8 +59,7 @@ namespace VOA
 
             // The storage folder name is the article URL with path and query characters swapped,
             // so each URL maps to its own folder.
-            string localUrl = ConverUriToFileName(netUrl);
-            this.localUrl = localUrl;
+            this.localUrl = ConverUriToFileName(netUrl);
             // A folder that exists counts as a full cache; its files are read without checking
             // that each one is there.
             if (isoFile.DirectoryExists(localUrl))
@@ -97,8 +96,7 @@ namespace VOA
             });
             d.downLoadProgress += new DateAccess.DownLoadProgress((progress) =>
                 {
-                    string pro = "DownArticle(" + progress + "%)";
-                    this.downLoadProgressChanged.Invoke(pro);
+                    this.downLoadProgressChanged.Invoke("DownArticle(" + progress + "%)");
                 });
         }
         /// <summary>
@@ -178,8 +176,7 @@ namespace VOA
             });
             da.downLoadProgress += new DateAccess.DownLoadProgress((progress) =>
             {
-                string pro = "DownLrc(" + progress + "%)";
-                this.downLoadProgressChanged.Invoke(pro);
+                this.downLoadProgressChanged.Invoke("DownLrc(" + progress + "%)");
             });
         }
         /// <summary>
@@ -212,8 +209,7 @@ namespace VOA
             });
             da.downLoadProgress += new DateAccess.DownLoadProgress((progress) =>
             {
-                string pro = "DownPicture(" + progress + "%)";
-                this.downLoadProgressChanged.Invoke(pro);
+                this.downLoadProgressChanged.Invoke("DownPicture(" + progress + "%)");
             });
 
         }
