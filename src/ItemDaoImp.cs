@@ -60,7 +60,7 @@ namespace VOA
         public List<Item> LoadFromLocal()       //从本地加载
         {
             FileControl fc = new FileControl();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Classes.Length; i++)
             {
                 Stream stream = fc.GetFileStream("xml", Classes[i]);
                 ProcessStream(stream,i);
