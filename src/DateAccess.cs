@@ -56,11 +56,7 @@ namespace VOA
         {
             try
             {
-                // The phone's stream can seek and the readers set Position; the network's cannot.
-                MemoryStream stream = new MemoryStream();
-                e.Result.CopyTo(stream);
-                stream.Position = 0;
-                onDownLoadCompletd(stream,num);
+                onDownLoadCompletd(Seekable(e.Result),num);
             }
             catch
             {
@@ -99,16 +95,21 @@ namespace VOA
         {
             try
             {
-                // The phone's stream can seek and the readers set Position; the network's cannot.
-                MemoryStream stream = new MemoryStream();
-                e.Result.CopyTo(stream);
-                stream.Position = 0;
-                onDownLoadOneFileCompletd(stream);
+                onDownLoadOneFileCompletd(Seekable(e.Result));
             }
             catch
             {
                 onDownLoadOneFileCompletd(null);
             }
+        }
+
+        // The phone's stream can seek and the readers set Position; the network's cannot.
+        static Stream Seekable(Stream result)
+        {
+            MemoryStream stream = new MemoryStream();
+            result.CopyTo(stream);
+            stream.Position = 0;
+            return stream;
         }
     }
 
